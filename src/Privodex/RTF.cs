@@ -21,8 +21,8 @@ namespace Privodex
             // Colour index 0 is the default, so \cf1 selects the blue entry and \cf2 the grey one;
             // reordering this table changes what COLOR_BLUE and COLOR_GRAY produce.
             rtf = @"{\rtf1\ansi\ansicpg1252\deff0\deflang1033{\fonttbl{\f0\fnil\fcharset0 Arial;}
-                    {\f1\fnil\fcharset0 Calibri;}}
-                    {\colortbl ;\red0\green77\blue187;\red180\green180\blue180;}";
+{\f1\fnil\fcharset0 Calibri;}}
+{\colortbl ;\red0\green77\blue187;\red180\green180\blue180;}";
         }
 
         public void End()
