@@ -27,7 +27,7 @@ namespace Privodex.Tests
 
             Assert.Contains("<h2>Warfarina</h2>", page);
             Assert.Contains("<h3>Aspirina</h3><p>El ácido acetilsalicílico aumenta el efecto anticoagulante", page);
-            Assert.Contains("<h3>Ibuprofeno</h3><p>El ibuprofeno aumenta el riesgo de hemorragia; controlar el INR y mantenerlo &lt;5.<p>", page);
+            Assert.Contains("<h3>Ibuprofeno</h3><p>El ibuprofeno aumenta el riesgo de hemorragia; controlar el INR y mantenerlo &lt;5.</p>", page);
             Assert.EndsWith("</div></body></html>", page);
         }
 
@@ -38,7 +38,7 @@ namespace Privodex.Tests
             Assert.Contains("<h2>Omeprazol</h2><h3>Clopidogrel</h3>", page);
 
             page = select("Aspirina", "Omeprazol");
-            Assert.Contains("<p>No se han encontrado interacciones.<p>", page);
+            Assert.Contains("<p>No se han encontrado interacciones.</p>", page);
             Assert.DoesNotContain("<h3>", page);
         }
     }

@@ -44,7 +44,7 @@ namespace Privodex.Tests
             RTF rtf = new RTF();
             rtf.HTML_WriteP("INR < 5, <b>2</b>");
             rtf.HTML_Itemize("<th>Dosis</th>");
-            Assert.Equal("<p>INR &lt;5, <b>2</b><p><li><td class='th'>Dosis</th></li>", rtf.rtf);
+            Assert.Equal("<p>INR &lt;5, <b>2</b></p><li><td class='th'>Dosis</th></li>", rtf.rtf);
         }
 
         [Fact]

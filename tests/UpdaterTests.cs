@@ -53,6 +53,16 @@ namespace Privodex.Tests
         }
 
         [Fact]
+        public void newBannersWithoutAnyUrlStillCallBack(){
+            Updater updater = new Updater();
+            updater.remoteSettingsFile = new Updater.SettingsFile();
+            updater.updateBanners = true;
+            bool called = false;
+            updater.DownloadFilesAssets(() => called = true);
+            waitFor(() => called);
+        }
+
+        [Fact]
         public void savedSettingsWhoseMessageRefusesEndInError(){
             Updater updater = downloadDatabase("database.mdb");
             updater.remoteSettingsFile.message = "Licencia vencida";

@@ -174,7 +174,7 @@ namespace Privodex
 
         public void HTML_WriteP(string s)
         {
-            rtf = rtf + "<p>" + Escape(s) + "<p>";
+            rtf = rtf + "<p>" + Escape(s) + "</p>";
         }
 
         public void HTML_Write(string s)

@@ -91,6 +91,8 @@ namespace Privodex
 				HttpWebResponse updateResponse = (HttpWebResponse)updateRequest.GetResponse();  
 				StreamReader sr       = new StreamReader(updateResponse.GetResponseStream());  
 				string       response = sr.ReadToEnd();
+				sr.Close();
+				updateResponse.Close();
 
 				e.Result = response;
 				if(response != "OK"){
@@ -131,6 +133,8 @@ namespace Privodex
                 HttpWebResponse updateResponse = (HttpWebResponse)updateRequest.GetResponse();
                 StreamReader sr = new StreamReader(updateResponse.GetResponseStream());
                 string       response = sr.ReadToEnd();
+                sr.Close();
+                updateResponse.Close();
                 this.remoteSettingsFile = JsonConvert.DeserializeObject<SettingsFile>(response);
 
                 if(this.remoteSettingsFile.message != "OK"){
@@ -183,6 +187,7 @@ namespace Privodex
 
 
             if(files.Count == 0){
+                this.DownloadFilesAssetsCallback();
                 return;
             }
             
@@ -204,8 +209,9 @@ namespace Privodex
                 }
                 File.Move(file.localFilename, filenameOriginal);
             }
-            catch (Exception)
+            catch (Exception ex)
             {                
+                this.Error = "No se ha podido guardar " + file.name + ". Por favor intentelo mas tarde. " + ex.Message;
             }
 
         }
