@@ -101,15 +101,15 @@ public class RC4
 
     private byte[] Crypt(byte[] Input)
     {
-        byte[] Cipher = new byte[S.Length];
-        S.CopyTo(Cipher, 0);
+        byte[] State = new byte[S.Length];
+        S.CopyTo(State, 0);
         uint i = BaseI;
         uint j = BaseJ;
         byte[] Output = new byte[Input.Length];
         int K = 0;
         foreach (byte Plain in Input)
         {
-            Output[K++] = (byte)(Plain ^ rc4_output(Cipher, ref i, ref j));
+            Output[K++] = (byte)(Plain ^ rc4_output(State, ref i, ref j));
         }
         return Output;
     }
@@ -121,14 +121,12 @@ public class RC4
 
     public byte[] Encrypt(String Input, Encoding Encoding)
     {
-        byte[] Output = Crypt(Encoding.GetBytes(Input));
-        return Output;
+        return Crypt(Encoding.GetBytes(Input));
     }
 
     public byte[] Encrypt(byte[] Input)
     {
-        byte[] Output = Crypt(Input);
-        return Output;
+        return Crypt(Input);
     }
 
     public string DecryptString(byte[] Input)
