@@ -112,11 +112,10 @@ namespace Privodex {
                 if( !string.IsNullOrEmpty(val)) clasificacion = val[0];
 
                 InteraccionInfo info = new InteraccionInfo(d1.id, d2.id, (int)row["idDescripcion"], clasificacion);
-                var ii = new InteraccionInstance(d1, d2, info);
                 info.description = row["Descripcion"] as string;
                 if(Settings.isDatabaseEncrypted) info.description = RC4.RC4Decrypt(info.description);
 
-                r.Add(ii);
+                r.Add(new InteraccionInstance(d1, d2, info));
             }
 
             return r;
