@@ -22,7 +22,7 @@ namespace Privodex
             }
         }
 
-        public static DataSet getInterationsTable(string filter){
+        public static DataSet getInteractionsTable(string filter){
             using(OdbcConnection connection = connect()){
                 DataSet ds = new DataSet();
                 new OdbcDataAdapter("SELECT idDroga1, idDroga2, idDescripcion, clasificacion FROM Interacciones " + filter, connection).Fill(ds);

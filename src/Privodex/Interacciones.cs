@@ -63,7 +63,7 @@ namespace Privodex {
             
             mapDrugMapDrugInteraction = new Dictionary<int, Dictionary<int, InteraccionInfo>>();
 
-            System.Data.DataSet ds = DB.getInterationsTable("");
+            System.Data.DataSet ds = DB.getInteractionsTable("");
             
             foreach(System.Data.DataRow row in ds.Tables[0].Rows){
                 
